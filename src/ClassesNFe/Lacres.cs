@@ -1,0 +1,10 @@
+namespace ZalreRo.ClassesNFe
+{
+    /// <summary>
+    /// Single field with no constructor, so nLacre starts null until set.
+    /// </summary>
+    public class Lacres
+    {
+        public string nLacre;
+    }
+}
