@@ -1,0 +1,7 @@
+namespace ZalreRo.ClassesNFe.Cancelamento
+{
+    public static class versoes
+    {
+        public const string VersaoXMLEvento = "1.00";
+    }
+}

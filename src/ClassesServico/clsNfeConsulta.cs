@@ -1,0 +1,36 @@
+using System.Web.Services;
+using System.Web.Services.Description;
+using System.Web.Services.Protocols;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace ZalreRo.ClassesServico.clsNfeConsulta
+{
+    [WebServiceBinding(Name = "NfeConsulta2Soap12", Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")]
+    public class NfeConsulta2 : SoapHttpClientProtocol
+    {
+        public nfeCabecMsg nfeCabecMsgValue;
+
+        public NfeConsulta2(string url)
+        {
+            SoapVersion = SoapProtocolVersion.Soap12;
+            Url = url;
+        }
+
+        [SoapHeader("nfeCabecMsgValue", Direction = SoapHeaderDirection.InOut)]
+        [SoapDocumentMethod("http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2/nfeConsultaNF2", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Bare)]
+        [return: XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")]
+        public XmlNode nfeConsultaNF2([XmlElement(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2")] XmlNode nfeDadosMsg)
+        {
+            object[] results = Invoke("nfeConsultaNF2", new object[] { nfeDadosMsg });
+            return (XmlNode)results[0];
+        }
+    }
+
+    [XmlRoot(Namespace = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeConsulta2", IsNullable = false)]
+    public class nfeCabecMsg : SoapHeader
+    {
+        public string cUF { get; set; }
+        public string versaoDados { get; set; }
+    }
+}
