@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml;
 using Xunit;
 using ZalreRo;
 using ZalreRo.ClassesNFe;
@@ -98,6 +100,48 @@ namespace ZalreRo.Tests
             nota.Transp.modFrete = enumModalidadeFrete.mfSemFrete;
             nota.pag.Add(new pag { tPag = enumFormaPagamento.fpDinheiro, vPag = 10.25 });
             return nota;
+        }
+
+        protected static pedInut NovaInutilizacao(int nNFIni)
+        {
+            pedInut ped = new pedInut();
+            ped.versao = "3.10";
+            ped.tpAmb = enumTipoAmbiente.taHomologacao;
+            ped.tpEmis = 1;
+            ped.cUF = 41;
+            ped.ano = 26;
+            ped.CNPJ = "12345678000195";
+            ped.mod = enumMod.modNFCe;
+            ped.serie = 1;
+            ped.nNFIni = nNFIni;
+            ped.nNFFin = nNFIni + 1;
+            ped.xJust = "NUMERACAO PULADA POR FALHA NO SISTEMA";
+            return ped;
+        }
+
+        protected retConsNFe Consultar(string chave)
+        {
+            consNFe cons = new consNFe();
+            cons.chNFe = chave;
+            cons.cUF = Convert.ToInt32(chave.Substring(0, 2));
+            cons.mod = enumMod.modNFCe;
+            cons.tpAmb = enumTipoAmbiente.taHomologacao;
+            cons.tpEmis = 1;
+            cons.versao = "3.10";
+            cons.xServ = "CONSULTAR";
+            return nfe.ConsultaNFe(cons);
+        }
+
+        protected string Arquivo(string nome)
+        {
+            return Directory.GetFiles(nfe.FolderDestinoXml, nome, SearchOption.AllDirectories).Single();
+        }
+
+        protected static string DigestValue(string xml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            return doc.GetElementsByTagName("DigestValue")[0].InnerText;
         }
 
         protected static Evento NovoCancelamento(infProt prot)
