@@ -102,14 +102,19 @@ namespace ZalreRo.Tests
             Assert.Equal(1, ret.tMed);
         }
 
-        [Fact]
-        public void InutilizarNFe_homologa_a_faixa_e_grava_o_procInutNFe()
+        [Theory]
+        [InlineData(41)]
+        [InlineData(35)]
+        public void InutilizarNFe_homologa_a_faixa_e_grava_o_procInutNFe(int cUF)
         {
-            retInutNFe ret = nfe.InutilizarNFe(NovaInutilizacao(5000));
+            pedInut ped = NovaInutilizacao(5000);
+            ped.cUF = cUF;
+
+            retInutNFe ret = nfe.InutilizarNFe(ped);
 
             Assert.Equal("102", ret.cStat);
-            Assert.Equal("ID41261234567800019565001000005000000005001", ret.chNFe);
-            Assert.StartsWith("41", ret.nProt);
+            Assert.Equal("ID" + cUF + "261234567800019565001000005000000005001", ret.chNFe);
+            Assert.StartsWith(cUF.ToString(), ret.nProt);
             Assert.Contains("<procInutNFe", ret.xmlInut);
             Assert.Contains("<nNFFin>5001</nNFFin>", ret.xmlInut);
         }
