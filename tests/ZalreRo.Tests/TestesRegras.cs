@@ -136,6 +136,8 @@ namespace ZalreRo.Tests
             Assert.StartsWith("Não é possivel mesclar chaves com tipo de emissão", Assert.Throws<Exception>(() => validar.ValidaEvento(eventos)).Message);
             eventos.eventos[1].tpEvento = enumTpEventos.tpEvEPEC;
             Assert.StartsWith("Não é possivel mesclar tipos de eventos", Assert.Throws<Exception>(() => validar.ValidaEvento(eventos)).Message);
+            eventos.eventos[0].tpEvento = enumTpEventos.tpEvEPEC;
+            Assert.StartsWith("Tipo de emissão no XML deve ser \"Contingência EPEC/DPEC\" (tpEmis=4), mas está informado \"Normal\" (tpEmis=1)", Assert.Throws<Exception>(() => validar.ValidaEvento(eventos)).Message);
         }
 
         [Fact]
