@@ -36,8 +36,9 @@ namespace ZalreRo.Basicos
             XmlElement infNFe = (XmlElement)doc.GetElementsByTagName("infNFe")[0];
             string strVersao = double.Parse(infNFe.GetAttribute("versao"), CultureInfo.InvariantCulture).ToString("0.00").Replace(",", "");
             string strDest = string.Empty;
-            if (doc.GetElementsByTagName("dest").Count > 0)
-                strDest = clsFuncoes.LerTag((XmlElement)doc.GetElementsByTagName("dest")[0], "CNPJ", false) + clsFuncoes.LerTag((XmlElement)doc.GetElementsByTagName("dest")[0], "CPF", false);
+            XmlElement dest = (XmlElement)doc.GetElementsByTagName("dest")[0];
+            if (dest != null)
+                strDest = clsFuncoes.LerTag(dest, "CNPJ", false) + clsFuncoes.LerTag(dest, "CPF", false);
 
             string strComplemento = "";
             strComplemento += "chNFe=" + clsFuncoes.LimpaNumeros(infNFe.GetAttribute("Id"));

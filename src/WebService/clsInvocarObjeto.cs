@@ -27,7 +27,7 @@ namespace ZalreRo.WebService
                     cliente.ClientCertificates.Add(wsProxy.Certificado);
 
                 if (clsObjetos.ConfigProxy != null)
-                    cliente.Proxy = clsProxy.DefinirProxy(clsObjetos.ConfigProxy.Servidor, clsObjetos.ConfigProxy.Usuario, clsObjetos.ConfigProxy.Senha, clsObjetos.ConfigProxy.Porta, clsObjetos.ConfigProxy.DetectarAutomaticamente);
+                    cliente.Proxy = ProxyConfigurado();
 
                 XmlDocument docDados = new XmlDocument();
                 docDados.PreserveWhitespace = true;
@@ -57,7 +57,7 @@ namespace ZalreRo.WebService
                 {
                     cliente.Encoding = Encoding.UTF8;
                     if (clsObjetos.ConfigProxy != null)
-                        cliente.Proxy = clsProxy.DefinirProxy(clsObjetos.ConfigProxy.Servidor, clsObjetos.ConfigProxy.Usuario, clsObjetos.ConfigProxy.Senha, clsObjetos.ConfigProxy.Porta, clsObjetos.ConfigProxy.DetectarAutomaticamente);
+                        cliente.Proxy = ProxyConfigurado();
 
                     string strEndereco = url + "?MODO=" + intModo + strParametros;
                     if (intModo == 0)
@@ -77,6 +77,11 @@ namespace ZalreRo.WebService
             {
                 throw;
             }
+        }
+
+        private IWebProxy ProxyConfigurado()
+        {
+            return clsProxy.DefinirProxy(clsObjetos.ConfigProxy.Servidor, clsObjetos.ConfigProxy.Usuario, clsObjetos.ConfigProxy.Senha, clsObjetos.ConfigProxy.Porta, clsObjetos.ConfigProxy.DetectarAutomaticamente);
         }
     }
 }

@@ -84,18 +84,17 @@ namespace SefazStub
             string ns = acao.Substring(0, acao.LastIndexOf('/'));
             string operacao = acao.Substring(acao.LastIndexOf('/') + 1);
 
-            XmlDocument envelope = Carregar(corpo);
+            // A primeira tag no namespace da NFe é a mensagem; cabeçalho e invólucro estão no do WSDL.
+            XmlElement mensagem = (XmlElement)Carregar(corpo).GetElementsByTagName("*", NS)[0];
             string retorno;
-            if (Elemento(envelope, "enviNFe") != null)
-                retorno = EnviNFe(Elemento(envelope, "enviNFe"));
-            else if (Elemento(envelope, "consSitNFe") != null)
-                retorno = ConsSitNFe(Elemento(envelope, "consSitNFe"));
-            else if (Elemento(envelope, "consStatServ") != null)
-                retorno = ConsStatServ(Elemento(envelope, "consStatServ"));
-            else if (Elemento(envelope, "inutNFe") != null)
-                retorno = InutNFe(Elemento(envelope, "inutNFe"));
-            else
-                retorno = EnvEvento(Elemento(envelope, "envEvento"));
+            switch (mensagem.LocalName)
+            {
+                case "enviNFe": retorno = EnviNFe(mensagem); break;
+                case "consSitNFe": retorno = ConsSitNFe(mensagem); break;
+                case "consStatServ": retorno = ConsStatServ(mensagem); break;
+                case "inutNFe": retorno = InutNFe(mensagem); break;
+                default: retorno = EnvEvento(mensagem); break;
+            }
 
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap12:Envelope xmlns:soap12=\"http://www.w3.org/2003/05/soap-envelope\"><soap12:Body>"
                 + "<" + operacao + "Result xmlns=\"" + ns + "\">" + retorno + "</" + operacao + "Result></soap12:Body></soap12:Envelope>";
