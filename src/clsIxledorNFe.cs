@@ -73,6 +73,7 @@ namespace ZalreRo
 
 
                         XmlDocument XmlNota = new XmlDocument();
+                        XmlNota.PreserveWhitespace = true;
                         XmlNota.LoadXml(strXML);
                         XmlNota.Save(PathCompletoArquivo);
 

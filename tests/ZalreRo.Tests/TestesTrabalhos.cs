@@ -48,23 +48,31 @@ namespace ZalreRo.Tests
             Assert.Equal("217", Consultar(ret.infProt.chNFe).cStat);
         }
 
-        [Fact]
-        public void EnviarContingencia_assina_e_envia_o_xml_emitido_offline()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void EnviarContingencia_envia_o_xml_emitido_offline(bool booAssinar)
         {
             NFe nota = NovaNFCe();
             nfe.Contigencia = true;
             infProt offline = nfe.Enviar(nota);
-            XmlDocument xml = new XmlDocument();
-            xml.LoadXml(offline.xmlNFe);
-            XmlElement raiz = xml.DocumentElement;
-            raiz.RemoveChild(raiz["Signature", "http://www.w3.org/2000/09/xmldsig#"]);
-            raiz.RemoveChild(raiz["infNFeSupl", clsConstants.consNameSpaceNFe]);
+            string strXML = offline.xmlNFe;
+            if (booAssinar)
+            {
+                XmlDocument xml = new XmlDocument();
+                xml.LoadXml(offline.xmlNFe);
+                XmlElement raiz = xml.DocumentElement;
+                raiz.RemoveChild(raiz["Signature", "http://www.w3.org/2000/09/xmldsig#"]);
+                raiz.RemoveChild(raiz["infNFeSupl", clsConstants.consNameSpaceNFe]);
+                strXML = xml.OuterXml;
+            }
             nfe.Contigencia = false;
 
-            infProt prot = nfe.EnviarContingencia(offline.chNFe, xml.OuterXml, nota.ide.nNF, true);
+            infProt prot = nfe.EnviarContingencia(offline.chNFe, strXML, nota.ide.nNF, booAssinar);
 
             Assert.Equal("100", prot.cStat);
             Assert.Equal(offline.chNFe, prot.chNFe);
+            Assert.StartsWith("41", prot.nProt);
             Assert.Equal(DigestValue(File.ReadAllText(Arquivo(prot.chNFe + "-nfce.xml"))), prot.digVal);
         }
 
