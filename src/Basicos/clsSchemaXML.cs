@@ -24,9 +24,6 @@ namespace ZalreRo.Basicos
                     InfSchemas.TagAssinatura = "NFe";
                     InfSchemas.TagAtributoId = "infNFe";
                     break;
-                case enumSchema.NFEenviNFe:
-                    strArquivo = "enviNFe";
-                    break;
                 case enumSchema.NFEenvEvento110111:
                     strArquivo = "envEventoCancNFe";
                     InfSchemas.TagAssinatura = "evento";
