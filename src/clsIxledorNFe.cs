@@ -137,6 +137,7 @@ namespace ZalreRo
                 }
                 else
                 {
+                    SetConfig();
                     lngNumeroLote = lngNF;
                     strVersao = "3.10";
                     lstXml.Add(strArqXML);
@@ -173,12 +174,12 @@ namespace ZalreRo
 
                     retorno = new retEnviNFe();
                     retorno.cStat = "104";
-                    retorno.cUF = lstNFe[0].ide.cUF;
-                    retorno.xMotivo = lstNFe[0].ide.xJust;
+                    retorno.cUF = Convert.ToInt32(lerXml.DadosNfe.cUF);
+                    retorno.xMotivo = lerXml.DadosNfe.xJust;
 
                     retorno.infProt.cStat = "104";
-                    retorno.infProt.chNFe = clsFuncoes.LimpaNumeros(lstNFe[0].infNFe.ID);
-                    retorno.infProt.xMotivo = lstNFe[0].ide.xJust;
+                    retorno.infProt.chNFe = clsFuncoes.LimpaNumeros(lerXml.DadosNfe.chavenfe);
+                    retorno.infProt.xMotivo = lerXml.DadosNfe.xJust;
                     retorno.infProt.digVal = lerXml.DadosNfe.digVal;
                 }
 
@@ -702,6 +703,7 @@ namespace ZalreRo
                     foreach (NFe objNFe in lstNFe)
                     {
                         criarDadosXML.GerarXmlNFe(objNFe, 0);
+                        webservice.ValidarAssinarXML(criarDadosXML.FileName, strVersao);
                         lstXml.Add(criarDadosXML.FileName);
                     }
 
@@ -709,6 +711,7 @@ namespace ZalreRo
                 }
                 else
                 {
+                    SetConfig();
                     lngNumeroLote = lngNF;
                     strVersao = "3.10";
                     lstXml.Add(strArqXML);
@@ -744,8 +747,6 @@ namespace ZalreRo
                     retorno.infProt.xMotivo = retorno.xMotivo;
                     retorno.infProt.dhRecbto = retorno.dhRecbto;
                 }
-
-                webservice.ValidarAssinarXML(criarDadosXML.FileName, strVersao);
 
                 retorno.infProt.UrlDanfe = webservice.UrlQRCode;
 

@@ -52,8 +52,7 @@ namespace ZalreRo.Basicos
         public static MemoryStream StringXmlToStream(string strXml)
         {
             Byte[] bteArray = new Byte[strXml.Length];
-            // ASCII encoding: any character above 127 becomes '?' in the stream.
-            System.Text.ASCIIEncoding utf8 = new System.Text.ASCIIEncoding();
+            System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding();
             bteArray = utf8.GetBytes(strXml);
 
             MemoryStream msRetorno = new MemoryStream(bteArray);

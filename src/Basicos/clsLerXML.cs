@@ -26,6 +26,7 @@ namespace ZalreRo.Basicos
                 DadosNfe.tpAmb = clsFuncoes.LerTag(infNFe, "tpAmb", false);
                 DadosNfe.tpEmis = clsFuncoes.LerTag(infNFe, "tpEmis", false);
                 DadosNfe.mod = clsFuncoes.LerTag(infNFe, "mod", false);
+                DadosNfe.xJust = clsFuncoes.LerTag(infNFe, "xJust", false);
                 DadosNfe.digVal = clsFuncoes.LerTag(doc.DocumentElement, "DigestValue", false);
             }
             catch (Exception)
@@ -44,6 +45,7 @@ namespace ZalreRo.Basicos
         public string versao { get; set; }
         public string mod { get; set; }
         public string digVal { get; set; }
+        public string xJust { get; set; }
 
         public DadosNfe()
         {
@@ -54,6 +56,7 @@ namespace ZalreRo.Basicos
             versao = string.Empty;
             mod = string.Empty;
             digVal = string.Empty;
+            xJust = string.Empty;
         }
     }
 }

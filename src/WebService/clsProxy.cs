@@ -6,7 +6,7 @@ namespace ZalreRo.WebService
     {
         public static IWebProxy DefinirProxy(string servidor, string usuario, string senha, int porta, bool detectarAutomaticamente = false)
         {
-            IWebProxy proxy = detectarAutomaticamente ? WebRequest.GetSystemWebProxy() : WebRequest.DefaultWebProxy;
+            IWebProxy proxy = detectarAutomaticamente ? WebRequest.GetSystemWebProxy() : new WebProxy(servidor, porta);
 
             if (proxy != null)
             {

@@ -626,7 +626,7 @@ namespace ZalreRo.WebService
         /// <param name="strXml">Recebe o xml do Retorno</param>
         private void ReciboStatusServico(string strXml)
         {
-            dadosRecEnvento = new retEvento();
+            dadosRecConsStatServ = new retConsStatServ();
             
             XmlDocument xmlRetorno = new XmlDocument();
             xmlRetorno.XmlResolver = null;
@@ -819,12 +819,12 @@ namespace ZalreRo.WebService
 
             string xRetorno = "";
 
-            // Query string for the panel. It starts with "&" and the values are appended as they
-            // are, for example
+            // Query string for the panel. It starts with "&", the justification is URL-encoded and the
+            // other values are appended as they are, for example
             // "&JUSTIFICATIVA=...&MODELO=65&ANO=14&SERIE=1&CNPJ=...&NINICIAL=1&NFINAL=10&UF=35&AMBIENTE=2".
             // The model and environment go in as numbers through GetHashCode.
             string parameters =    "&JUSTIFICATIVA="
-                                 + DadosPedInut.xJust
+                                 + HttpUtility.UrlEncode(DadosPedInut.xJust)
                                  + "&MODELO="
                                  + DadosPedInut.mod.GetHashCode()
                                  + "&ANO="
@@ -869,7 +869,7 @@ namespace ZalreRo.WebService
                                  + "&CHAVE="
                                  + DadosEvento.chNFe 
                                  + "&JUSTIFICATIVA=" 
-                                 + DadosEvento.xJust
+                                 + HttpUtility.UrlEncode(DadosEvento.xJust)
                                  + "&UF="
                                  + DadosEvento.cOrgao
                                  + "&AMBIENTE="

@@ -119,7 +119,7 @@ namespace SefazStub
 
         /// <summary>
         /// Autoriza uma NFe e devolve o seu protNFe. Assinada: a assinatura é conferida e digVal é o
-        /// DigestValue dela; sem assinatura (Painel): digVal é o SHA-1 do infNFe canônico.
+        /// DigestValue dela; pelo Painel, que não a confere: digVal é o SHA-1 do infNFe canônico.
         /// </summary>
         string Autorizar(XmlDocument nota, bool assinada)
         {
@@ -210,7 +210,7 @@ namespace SefazStub
         #region Painel
 
         /// <summary>
-        /// MODO=0: o corpo é o lote (enviNFe, sem assinatura) e a resposta é o nfeProc da primeira NFe;
+        /// MODO=0: o corpo é o lote (enviNFe) e a resposta é o nfeProc da primeira NFe;
         /// MODO=1: inutilização; MODO=2: cancelamento, com os parâmetros da URL.
         /// </summary>
         string Painel(NameValueCollection p, string corpo)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using Xunit;
@@ -166,6 +167,29 @@ namespace ZalreRo.Tests
             {
                 clsObjetos.WSProxy.Clear();
             }
+        }
+
+        [Fact]
+        public void EnviarDadosPainel_envia_o_arquivo_dado_como_primeira_chamada()
+        {
+            NFe nota = NovaNFCe();
+            nfe.Contigencia = true;
+            infProt offline = nfe.Enviar(nota);
+            nfe.Contigencia = false;
+            clsObjetos.FolderXml = null;
+
+            retEnviNFe ret = nfe.EnviarDadosPainel(null, Arquivo(offline.chNFe + "-nfce.xml"), nota.ide.nNF, UrlPainel);
+
+            Assert.Equal("100", ret.infProt.cStat);
+            Assert.Equal(offline.chNFe, ret.infProt.chNFe);
+        }
+
+        [Fact]
+        public void clsProxy_usa_o_servidor_e_a_porta_informados()
+        {
+            IWebProxy proxy = clsProxy.DefinirProxy("proxy.teste", "", "", 3128);
+
+            Assert.Equal(new Uri("http://proxy.teste:3128/"), proxy.GetProxy(new Uri("http://sefaz.teste/NfeStatusServico2")));
         }
 
         [Fact]

@@ -46,6 +46,12 @@ namespace ZalreRo.Tests
             Assert.Equal(DigestValue(ret.infProt.xmlNFe), ret.infProt.digVal);
             Assert.Equal("", ret.infProt.nProt);
             Assert.Equal("217", Consultar(ret.infProt.chNFe).cStat);
+
+            infProt reenvio = nfe.EnviarContingencia(ret.infProt.chNFe, ret.infProt.xmlNFe, nota.ide.nNF, false);
+            Assert.Equal("104", reenvio.cStat);
+            Assert.Equal(ret.infProt.chNFe, reenvio.chNFe);
+            Assert.Equal(ret.infProt.digVal, reenvio.digVal);
+            Assert.Equal(nota.ide.xJust, reenvio.xMotivo);
         }
 
         [Theory]
@@ -167,6 +173,7 @@ namespace ZalreRo.Tests
             Assert.Contains("<nfeProc", prot.xmlNFe);
             Assert.Equal(DigestValue(File.ReadAllText(Arquivo(prot.chNFe + "-nfce.xml"))), prot.digVal);
             Assert.Contains("<nProt>" + prot.nProt + "</nProt>", File.ReadAllText(Arquivo(prot.chNFe + "-nfce-Ass.xml")));
+            Assert.Contains("<Signature", File.ReadAllText(Arquivo(prot.chNFe + "-nfce-Ass.xml")));
         }
 
         [Fact]
