@@ -226,8 +226,8 @@ namespace ZalreRo.Basicos
               case enumTpEventos.tpEvEPEC:
                 // A non-digit at that position throws here. EPEC requires tpEmis 4.
                 int tpEmisEvt = Convert.ToInt32(eventoItem.chNFe.Substring(34, 1));
-                if (tpEmisEvt != 4)
-                  vErro += String.Format("Tipo de emissão no XML deve ser \"{0}\" (tpEmis={1}), mas está informado \"{2}\" (tpEmis={3}).\r\n", Basicos.clsFuncoes.GetDescription((Objetos.enumTipoEmissao)(Enum.ToObject(typeof(Objetos.enumTipoEmissao), 4))), 4, Basicos.clsFuncoes.GetDescription((Objetos.enumTipoEmissao)(Enum.ToObject(typeof(Objetos.enumTipoEmissao), tpEmisEvt))), tpEmisEvt);
+                if (tpEmisEvt != (int)Objetos.enumTipoEmissao.teEPECeDPEC)
+                  vErro += String.Format("Tipo de emissão no XML deve ser \"{0}\" (tpEmis={1}), mas está informado \"{2}\" (tpEmis={3}).\r\n", Basicos.clsFuncoes.GetDescription(Objetos.enumTipoEmissao.teEPECeDPEC), (int)Objetos.enumTipoEmissao.teEPECeDPEC, Basicos.clsFuncoes.GetDescription((Objetos.enumTipoEmissao)tpEmisEvt), tpEmisEvt);
                 break;
             }
           }

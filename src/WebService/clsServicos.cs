@@ -200,7 +200,7 @@ namespace ZalreRo.WebService
                 string urlService = DefLocalWSDL(cUF, (enumTipoAmbiente)tpAmb, (enumTipoEmissao)tpEmis, versao, servico, modNFCE);
 
                 // The environment flag is true only for tpAmb 2.
-                wsProxy = new clsWebServiceProxy(cUF, urlService, clsObjetos.x509Cert, (tpAmb== 2), servico);
+                wsProxy = new clsWebServiceProxy(cUF, urlService, clsObjetos.x509Cert, (tpAmb == (int)enumTipoAmbiente.taHomologacao), servico);
 
                 // The proxy is stored for the life of the shared cache. Later calls with the same
                 // key reuse it and never look up the WSDL again.
