@@ -344,7 +344,7 @@ namespace ZalreRo
             }
             catch (Exception ex)
             {                
-                throw new Exception("Link de Comunicação com a Sefaz não disponivel ou invalido.\nDescricao do retorno da tentativa da conexao:\n" + ex.Message.ToString());
+                throw new Exception("Link de Comunicação com a Sefaz não disponivel ou invalido.\nDescricao do retorno da tentativa da conexao:\n" + ex.Message);
             }
         }
 
@@ -387,9 +387,6 @@ namespace ZalreRo
             {
                 retInutNFe retorno = new retInutNFe();
                 clsGerarXmlEnv criarDadosXML = new clsGerarXmlEnv();
-                clsValidarXML webservice = new clsValidarXML();
-
-                string strVersao = DadosPedInut.versao;
 
                 criarDadosXML.GerarXMLInutilizacaoNFe(DadosPedInut);
                 retorno.chNFe = DadosPedInut.chave;
@@ -528,7 +525,7 @@ namespace ZalreRo
                 strBuider.Append(strXmlRetorno);
                 strBuider.Append("</enviNFe>");
 
-                lstXml[0] = lstXml[0].Replace("-nfce.xml", "-nfce-Ass.xml").ToString();
+                lstXml[0] = lstXml[0].Replace("-nfce.xml", "-nfce-Ass.xml");
 
                 StreamWriter stwArquivo = null;
                 stwArquivo = File.CreateText(lstXml[0]);
@@ -724,7 +721,6 @@ namespace ZalreRo
 
                 if (!Contigencia)
                 {
-                    string strXmlRet = string.Empty;
                     retorno = servico.NFeEnviarPainel(url);
 
 
@@ -781,11 +777,8 @@ namespace ZalreRo
             {
                 retInutNFe retorno = new retInutNFe();
                 clsGerarXmlEnv criarDadosXML = new clsGerarXmlEnv();
-                clsValidarXML webservice = new clsValidarXML();
 
                 SetConfig(true);
-
-                string strVersao = DadosPedInut.versao;
 
                 criarDadosXML.GerarXMLInutilizacaoNFe(DadosPedInut);
                 retorno.chNFe = DadosPedInut.chave;
@@ -807,7 +800,6 @@ namespace ZalreRo
             try
             {
                 retEvento retEvento = new retEvento();
-                DadosenvEvento enviEvento = new DadosenvEvento();
                 clsServicos servico = new clsServicos();
 
                 retEvento = servico.NFeCancelamentoPainel(url, Evento);

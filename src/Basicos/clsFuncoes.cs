@@ -51,9 +51,8 @@ namespace ZalreRo.Basicos
 
         public static MemoryStream StringXmlToStream(string strXml)
         {
-            Byte[] bteArray = new Byte[strXml.Length];
             System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding();
-            bteArray = utf8.GetBytes(strXml);
+            Byte[] bteArray = utf8.GetBytes(strXml);
 
             MemoryStream msRetorno = new MemoryStream(bteArray);
             msRetorno.Seek(0, SeekOrigin.Begin);

@@ -405,7 +405,7 @@ namespace ZalreRo.WebService
             object dynObj;
             object nfeCabecMsg;
             // PR uses the clsInutilizacao3 classes; the other states use clsNfeInutilizacao.
-            if (Convert.ToInt32(DadosPedInut.cUF) == (int)Objetos.enumUFCodigoIBGE.PR)
+            if (DadosPedInut.cUF == (int)Objetos.enumUFCodigoIBGE.PR)
             {
                 dynObj = new ClassesServico.clsInutilizacao3.NfeInutilizacao3(wsProxy.UrlServico);
                 nfeCabecMsg = new ClassesServico.clsInutilizacao3.nfeCabecMsg();
