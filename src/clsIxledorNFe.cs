@@ -122,9 +122,9 @@ namespace ZalreRo
                 string strVersao;
                 long lngNumeroLote;
 
+                SetConfig();
                 if (strArqXML.Trim() == "")
                 {
-                    SetConfig();
                     strVersao = lstNFe[0].infNFe.Versao.ToString("0.00").Replace(",", ".");
                     foreach (NFe objNFe in lstNFe)
                     {
@@ -137,7 +137,6 @@ namespace ZalreRo
                 }
                 else
                 {
-                    SetConfig();
                     lngNumeroLote = lngNF;
                     strVersao = "3.10";
                     lstXml.Add(strArqXML);
@@ -693,9 +692,9 @@ namespace ZalreRo
                 string strVersao;
                 long lngNumeroLote;
 
+                SetConfig();
                 if (strArqXML.Trim() == "")
                 {
-                    SetConfig();
                     strVersao = lstNFe[0].infNFe.Versao.ToString("0.00").Replace(",", ".");
                     foreach (NFe objNFe in lstNFe)
                     {
@@ -708,7 +707,6 @@ namespace ZalreRo
                 }
                 else
                 {
-                    SetConfig();
                     lngNumeroLote = lngNF;
                     strVersao = "3.10";
                     lstXml.Add(strArqXML);
